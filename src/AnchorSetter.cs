@@ -22,6 +22,7 @@ public class AnchorSetter : MonoBehaviour {
 
         var anchor = other.GetComponent<Anchor>();
         if (anchor != null && anchor.isActive && !anchor.stopCollecting) {
+            isTouchingAnchor = true;
         }
     }
 

@@ -101,8 +101,8 @@ public class LevelManager : MonoBehaviour
 
         isGameLoopEnded = false;
 
-        // Succeeded rooms keep that result on rebuild; otherwise it resets to NotSet.
-        levelResult = isSucceeded ? LevelResult.Succeed : LevelResult.NotSet;
+        // Succeeded rooms keep that result on rebuild; otherwise it resets to None.
+        levelResult = isSucceeded ? LevelResult.Succeed : LevelResult.None;
 
         if (hasAnimation)
         {
@@ -289,8 +289,8 @@ public class LevelManager : MonoBehaviour
     void SetLevelResult(LevelResult result)
     {
         levelResult = result;
-        // Broadcast only for a real result, never for NotSet.
-        if (result != LevelResult.NotSet)
+        // Broadcast only for a real result, never for None.
+        if (result != LevelResult.None)
         {
             GlobalStream.i.levelEndStream.OnNext(new LevelEndMessage
             {
@@ -302,10 +302,12 @@ public class LevelManager : MonoBehaviour
 
     void LightOn()
     {
+        lightOnTween.Restart();
     }
 
     void LightOff()
     {
+        lightOffTween.Restart();
     }
 
     public void PlayerEnterLevel(PlayerManager playerManager)

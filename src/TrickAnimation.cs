@@ -72,7 +72,7 @@ public class TrickAnimation : MonoBehaviour
         return target.DOScale(to, duration);
     }
 
-    public Tweener ScaleRecover(float duration)
+    public Tweener ScaleRecover(float duration = 0.15f)
     {
         return target.DOScale(originalScale, duration);
     }
