@@ -167,6 +167,10 @@ public static class Host
     /// </summary>
     public static void Show(int halfWidth = 12, int halfHeight = 5)
     {
+        if (!GameManager.i) {
+            Log("no scene yet");
+            return;
+        }
         var player = GameManager.i.playerManager;
         var center = player.transform.position;
         int cx = Mathf.RoundToInt(center.x), cz = Mathf.RoundToInt(center.z);
