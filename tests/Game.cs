@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -8,13 +9,27 @@ using Xunit;
 /// <summary>
 /// Starts the game as example/ does, with a fresh save folder unless one is given.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
+    readonly List<string> exceptions = new List<string>();
+
     protected readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
     protected GameTest()
     {
         Host.output = TextWriter.Null;
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string message, string stack, LogType type)
+    {
+        if (type == LogType.Exception) exceptions.Add(message + "\n" + stack);
+    }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Assert.Empty(exceptions);
     }
 
     protected void StartGame(float seconds = 0.5f)
