@@ -395,7 +395,7 @@ public class LevelGenerator : MonoBehaviour
                             // Doors that replaced a wall have just been unregistered, so this
                             // re-registers the cell; a cell still holding another door stays with
                             // that one.
-                            if (existWall == null) {
+                            if (existWall == null || existWall.tag == "Wall") {
                                 allWallsDoors.Add(localKey, door.gameObject);
                             }
                             if (isEmpty) {

@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts the game as example/ does, with a fresh save folder unless one is given.
+/// Starts the game as example/ does, with a save folder of its own; a callback that throws fails the test.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -29,6 +29,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+        if (Directory.Exists(data)) Directory.Delete(data, true);
         Assert.Empty(exceptions);
     }
 
