@@ -41,4 +41,17 @@ public abstract class GameTest : IDisposable
 
     protected static PlayerManager Player => GameManager.i.playerManager;
     protected static LevelManager Level(string name) => GameManager.i.levelManagers[name];
+
+    /// <summary>
+    /// Stands at the room's first front door, presses Confirm and waits for the jump in.
+    /// </summary>
+    protected static LevelManager Enter(string name)
+    {
+        var level = Level(name);
+        Player.SetPosition(level.frontDoors[0].doorOutside);
+        Host.Run(0.1f);
+        Host.Press(MappedButton.Confirm);
+        Host.Run(1.1f);
+        return level;
+    }
 }

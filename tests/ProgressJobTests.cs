@@ -9,16 +9,6 @@ public class ProgressJobTests : GameTest
 {
     GameData Saved => JsonUtility.FromJson<GameData>(File.ReadAllText(Path.Combine(data, "gameData.json")));
 
-    static LevelManager Enter(string name)
-    {
-        var level = Level(name);
-        Player.SetPosition(level.frontDoors[0].doorOutside);
-        Host.Run(0.1f);
-        Host.Press(MappedButton.Confirm);
-        Host.Run(1.1f);
-        return level;
-    }
-
     static void KillPests(LevelManager level)
     {
         foreach (var pest in level.pestManagers) {

@@ -11,7 +11,7 @@ public class RoomJobTests : GameTest
         StartGame();
         var outside = Walked(MappedAxis.Horizontal, 0.6f);
         Assert.False(CameraManager.i.IsAtMainMenu);
-        EnterT1();
+        Enter("t1");
         var inside = Walked(MappedAxis.Vertical, 0.6f);
         Assert.InRange(outside, 3f, 3.3f);
         Assert.Equal(1.8f, outside / inside, 0.01f);
@@ -79,7 +79,7 @@ public class RoomJobTests : GameTest
     {
         StartGame();
         Assert.DoesNotContain(Level("t1").pestManagers, p => p.isActive);
-        var t1 = EnterT1();
+        var t1 = Enter("t1");
         Assert.Same(t1, GameManager.i.currentLevel);
         Assert.True(Vector3.Distance(t1.doorInside, Player.transform.position) < 0.01f);
         Assert.All(t1.pestManagers, p => Assert.True(p.isActive));
@@ -90,7 +90,7 @@ public class RoomJobTests : GameTest
     public void CollectFoodAndPesticideThenDropMixtureWithBoost()
     {
         StartGame();
-        var t1 = EnterT1();
+        var t1 = Enter("t1");
         Host.Hold(MappedAxis.Horizontal, 1, 0.2f);
         Host.Run(0.3f);
         var collector = Player.collector;
@@ -124,7 +124,7 @@ public class RoomJobTests : GameTest
     public void PestBreedsOnFoodIsSlowedByPesticideAndKilledByMixture()
     {
         StartGame();
-        var t1 = EnterT1();
+        var t1 = Enter("t1");
         var pest = t1.pestManagers[0];
         for (int n = 0; n < pest.health.breedHealth - pest.health.bornHealth; n++) {
             Place(t1, EnItemType.Food, pest.transform.position);
@@ -152,7 +152,7 @@ public class RoomJobTests : GameTest
     public void PestBreedsAtBreedHealthFromBornHealthAndDiesAtZero(string eatsAndHits, int pests, bool died)
     {
         StartGame();
-        var t1 = EnterT1();
+        var t1 = Enter("t1");
         var pest = t1.pestManagers[0];
         foreach (var step in eatsAndHits) {
             if (step == 'E') {
@@ -164,15 +164,6 @@ public class RoomJobTests : GameTest
         Assert.Equal(pests, t1.pestManagers.Count);
         Assert.Equal(died, pest.health.Died);
         Assert.Equal(pests - (died ? 1 : 0), t1.pestManagers.Count(p => p.isActive));
-    }
-
-    static LevelManager EnterT1()
-    {
-        Player.SetPosition(new Vector3(8.9f, 0, 0));
-        Host.Run(0.1f);
-        Host.Press(MappedButton.Confirm);
-        Host.Run(1.1f);
-        return Level("t1");
     }
 
     static float Walked(MappedAxis axis, float seconds)
