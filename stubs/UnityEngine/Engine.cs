@@ -299,6 +299,7 @@ namespace UnityEngine
         static Component Clone(Component c)
         {
             var copy = (Component)memberwiseClone.Invoke(c, null);
+            copy.id = Object.NextId();
             if (copy is Behaviour b) { b.awoken = b.started = false; b.update = b.fixedUpdate = b.lateUpdate = null; }
             copy.OnCopied();
             return copy;

@@ -13,9 +13,12 @@ namespace UnityEngine
 
     public class Object
     {
+        static int lastId;
+        internal int id = NextId();
         string objectName;
         internal bool destroyed;
         public HideFlags hideFlags;
+        internal static int NextId() => ++lastId;
         public virtual string name { get => objectName; set => objectName = value; }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;

@@ -168,7 +168,7 @@ namespace UnityEngine
                 if (a.isTrigger || b.isTrigger) { Message(a, "OnTriggerExit", b); Message(b, "OnTriggerExit", a); }
         }
 
-        static (Collider, Collider) Order(Collider a, Collider b) => a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
+        static (Collider, Collider) Order(Collider a, Collider b) => a.id < b.id ? (a, b) : (b, a);
 
         static Collision Hit(Collider other) => new Collision { collider = other, gameObject = (other.attachedRigidbody ?? (Component)other).gameObject };
 
