@@ -35,7 +35,6 @@ namespace UnityEngine
             pendingScene = null;
             hasQuit = false;
             Time.time = 0;
-            Time.frameCount = 0;
             Physics.Reset();
             Input.Reset();
             SceneManagement.SceneManager.Reset();
@@ -46,7 +45,6 @@ namespace UnityEngine
         {
             Time.deltaTime = Time.fixedDeltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.frameCount++;
             var frame = behaviours.ToList();
             foreach (var b in frame)
                 if (b.awoken && !b.started && b.IsLive)
@@ -310,9 +308,6 @@ namespace UnityEngine
             for (var t = from.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (Serialized(f) && Map(f.GetValue(from), map) is var v && v != skip) f.SetValue(to, v);
-            if (from.GetType().Assembly == typeof(Engine).Assembly)
-                foreach (var f in from.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-                    if (f.GetValue(from) is Object o) f.SetValue(to, Map(o, map));
         }
 
         static bool Serialized(FieldInfo f) =>
@@ -354,7 +349,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 0.02f;
         public static float fixedDeltaTime { get; internal set; } = 0.02f;
-        public static int frameCount { get; internal set; }
     }
 
     public class YieldInstruction { }

@@ -23,8 +23,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public GameObject gameObject;
-        public Transform transform => gameObject.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public class Collider : Component
@@ -97,9 +95,7 @@ namespace UnityEngine
         public float maxAngularVelocity = 7;
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -137,15 +133,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (var g in Engine.objects.ToList())
-            {
-                if (!g.activeInHierarchy) continue;
-                foreach (var c in g.components.ToList())
-                {
-                    if (c is Rigidbody rb) rb.Integrate(dt);
-                    if (c is AI.NavMeshAgent agent) agent.Move(dt);
-                }
-            }
+            foreach (var rb in Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList()) rb.Integrate(dt);
             var colliders = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.IsLive).ToList();
             var now = new HashSet<(Collider, Collider)>();
             var body = colliders.ToDictionary(c => c, c => c.attachedRigidbody);

@@ -31,7 +31,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; values = new Dictionary<string, object>(source.values); }
         public Color color { get => (Color)values["_Color"]; set => values["_Color"] = value; }
         public void SetTexture(string property, Texture texture) => values[property] = texture;
-        public Texture GetTexture(string property) => values.TryGetValue(property, out var v) ? v as Texture : null;
         public void SetFloat(int id, float value) => values["#" + id] = value;
         public float GetFloat(int id) => values.TryGetValue("#" + id, out var v) ? (float)v : 0;
     }
@@ -65,7 +64,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
-        public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 
     public class Texture : Object
@@ -115,12 +113,11 @@ namespace UnityEngine
         float speed = 1;
         Color color = Color.white;
         float duration = 1, startSpeed = 1, startSize = 1, radius = 1;
-        bool loop;
         Burst[] bursts = new Burst[0];
 
         public void Play() { playing = true; startedAt = Time.time; }
         public void Stop() { playing = false; }
-        public bool isPlaying => playing && (loop || Time.time - startedAt < duration / speed);
+        public bool isPlaying => playing && Time.time - startedAt < duration / speed;
         public bool isStopped => !isPlaying;
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
@@ -131,12 +128,6 @@ namespace UnityEngine
             public float time;
             public short minCount, maxCount;
             public Burst(float time, short minCount, short maxCount) { this.time = time; this.minCount = minCount; this.maxCount = maxCount; }
-        }
-
-        public struct MinMaxCurve
-        {
-            public float constant;
-            public static implicit operator MinMaxCurve(float v) => new MinMaxCurve { constant = v };
         }
 
         public struct MinMaxGradient
@@ -151,11 +142,8 @@ namespace UnityEngine
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
             public float simulationSpeed { get => ps.speed; set => ps.speed = value; }
             public float duration { get => ps.duration; set => ps.duration = value; }
-            public bool loop { get => ps.loop; set => ps.loop = value; }
             public MinMaxGradient startColor { get => ps.color; set => ps.color = value.color; }
-            public MinMaxCurve startSpeed { get => ps.startSpeed; set => ps.startSpeed = value.constant; }
             public float startSpeedMultiplier { get => ps.startSpeed; set => ps.startSpeed = value; }
-            public MinMaxCurve startSize { get => ps.startSize; set => ps.startSize = value.constant; }
             public float startSizeMultiplier { get => ps.startSize; set => ps.startSize = value; }
         }
 
@@ -181,7 +169,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0;
         public void SetTrigger(string name) => parameters[name] = true;
         internal override void OnCopied() { parameters = new Dictionary<string, object>(parameters); }
     }
@@ -189,7 +176,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float aspect = 16f / 9f;
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
     }
 
     public class AudioClip : Object
@@ -248,32 +235,8 @@ namespace UnityEngine.AI
 {
     public class NavMeshSurface : Behaviour
     {
-        public int buildCount;
-        public void BuildNavMesh() { buildCount++; }
-    }
-
-    public class NavMeshAgent : Behaviour
-    {
-        public float speed = 3.5f;
-        public bool isStopped;
-        public Vector3 destination { get; private set; }
-        bool hasDestination;
-        public Vector3 velocity { get; private set; }
-
-        public bool SetDestination(Vector3 target) { destination = target; hasDestination = true; return true; }
-
-        /// <summary>No paths: the agent walks straight at its speed.</summary>
-        internal void Move(float dt)
-        {
-            velocity = Vector3.zero;
-            if (!IsLive || isStopped || !hasDestination) return;
-            var to = destination - transform.position;
-            to.y = 0;
-            if (to.magnitude < 0.01f) return;
-            velocity = to.normalized * speed;
-            transform.position = Vector3.MoveTowards(transform.position, transform.position + to, speed * dt);
-            transform.rotation = Quaternion.LookRotation(to);
-        }
+        /// <summary>No navigation mesh: nothing to bake.</summary>
+        public void BuildNavMesh() { }
     }
 }
 
