@@ -263,7 +263,6 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Component from && from is not Transform) CopyFields(from, (Component)pair.Value, map);
             if (parent != null) root.transform.SetParent(parent, worldPositionStays);
-            else if (worldPositionStays) { root.transform.position = source.transform.position; root.transform.rotation = source.transform.rotation; }
             place?.Invoke(root.transform);
             var awake = deferred;
             deferred = wasDeferred;
