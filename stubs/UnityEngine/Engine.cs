@@ -76,7 +76,7 @@ namespace UnityEngine
         {
             if (a == null) return;
             try { a(); }
-            catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         static void LoadScene()
@@ -121,7 +121,7 @@ namespace UnityEngine
                 if (!b.awoken) { Awake(b); continue; }
                 if (was == b.IsLive) continue;
                 Call(b, was ? "OnDisable" : "OnEnable");
-                if (was && !b.gameObject.activeInHierarchy) StopCoroutines((MonoBehaviour)b);
+                if (was && !b.gameObject.activeInHierarchy) StopCoroutines(b);
             }
         }
 
@@ -168,7 +168,7 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        internal static void StopCoroutines(Behaviour owner)
         {
             foreach (var c in coroutines) if (c.owner == (Object)owner) c.stopped = true;
         }
@@ -177,23 +177,15 @@ namespace UnityEngine
         {
             foreach (var c in coroutines.ToList())
             {
-                if (!c.stopped && c.owner.gameObject.activeInHierarchy && !c.owner.destroyed && Ready(c) && Advance(c)) continue;
+                if (!c.stopped && c.owner.gameObject.activeInHierarchy && !c.owner.destroyed && Time.time >= c.resumeAt - 1e-4f && Advance(c)) continue;
                 if (c.stopped || c.done || c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; coroutines.Remove(c); }
             }
         }
 
-        static bool Ready(Coroutine c)
-        {
-            switch (c.waiting)
-            {
-                case WaitForSeconds _: return Time.time >= c.resumeAt - 1e-4f;
-                case CustomYieldInstruction y: return !y.keepWaiting;
-                case Coroutine inner: return inner.done;
-                default: return true;
-            }
-        }
-
-        /// <summary>Runs the coroutine to its next wait; false when it has finished.</summary>
+        /// <summary>
+        /// Runs the coroutine to its next wait; false when it has finished. A CustomYieldInstruction is an
+        /// IEnumerator, so it runs as a nested routine that yields null while it keeps waiting.
+        /// </summary>
         static bool Advance(Coroutine c)
         {
             while (c.stack.Count > 0)
@@ -205,10 +197,7 @@ namespace UnityEngine
                 if (!more) { if (c.stack.Count > 0) c.stack.Pop(); continue; }
                 var y = c.stack.Peek().Current;
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
-                c.waiting = y;
-                if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
-                if (y is CustomYieldInstruction cy && !cy.keepWaiting) continue;
-                if (y is Coroutine inner && inner.done) continue;
+                c.resumeAt = y is WaitForSeconds w ? Time.time + w.seconds : 0;
                 return true;
             }
             c.done = true;
@@ -361,7 +350,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal object waiting;
         internal float resumeAt;
         internal bool stopped, done;
     }
