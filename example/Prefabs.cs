@@ -146,7 +146,7 @@ public static class Prefabs
     {
         var go = Child("Player", null);
         go.tag = "Player";
-        go.AddComponent<Rigidbody>().isKinematic = true;
+        go.AddComponent<Rigidbody>().useGravity = false;
         Collider<SphereCollider>(go, false, 0.3f);
 
         var body = Child("PlayerBody", go.transform);
@@ -252,7 +252,8 @@ public static class Prefabs
         door.doorTrigger = trigger.AddComponent<DoorTrigger>();
 
         door.doorBody = Part("DoorBody", go.transform, door.doorColor);
-        door.doorCollider = Child("DoorCollider", go.transform);
+        // In the inner half of the cell, so a player standing at doorOutside does not touch it.
+        door.doorCollider = Child("DoorCollider", go.transform, new Vector3(0.3f, 0, 0));
         Collider<BoxCollider>(door.doorCollider, false, 1f).size = new Vector3(0.2f, 1, 1);
         door.backDoorBody = Part("BackDoorBody", go.transform, Color.gray);
         door.backDoorBody.SetActive(false);

@@ -49,7 +49,7 @@ public class ProgressJobTests : GameTest
         var level = Enter("t1");
         var pests = level.pestManagers.ToArray();
         if (killed) {
-            pests[0].transform.position = Player.transform.position + Vector3.left * 0.8f;
+            pests[0].transform.position = Player.transform.position + Vector3.back * 0.8f;
             Host.Run(0.4f);
             Assert.True(Player.health.isDied);
         } else {

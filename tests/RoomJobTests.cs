@@ -18,6 +18,27 @@ public class RoomJobTests : GameTest
     }
 
     [Fact]
+    public void WallsStopWalkersWhoSlideAlongThem()
+    {
+        StartGame();
+        Host.Hold(MappedAxis.Vertical, -1, 0.3f);
+        Host.Run(3f);
+        Assert.All(Level("p1").pestManagers, pest => {
+            Assert.InRange(pest.transform.position.x, -6.5f, -1.5f);
+            Assert.InRange(pest.transform.position.z, 4.5f, 9.5f);
+        });
+
+        Enter("t1");
+        Host.Hold(MappedAxis.Vertical, 1, 1f);
+        Assert.InRange(Player.transform.position.z, 2.1f, 2.2f);
+        MappedInput.activeDevice.SetAxis(MappedAxis.Vertical, 1);
+        Host.Hold(MappedAxis.Horizontal, 1, 0.5f);
+        MappedInput.activeDevice.SetAxis(MappedAxis.Vertical, 0);
+        Assert.InRange(Player.transform.position.x, 11f, 11.1f);
+        Assert.InRange(Player.transform.position.z, 2.1f, 2.2f);
+    }
+
+    [Fact]
     public void MapTilesBecomeTheirObjectsAndSharedBorderCellsHoldOne()
     {
         StartGame();

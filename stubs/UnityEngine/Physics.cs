@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics: colliders, rigidbodies, trigger and collision messages, OverlapBox, layers; no collision response.
+// Stand-in for Unity's physics: colliders, rigidbodies, trigger and collision messages, OverlapBox, layers; walls stop MovePosition, no other collision response.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -70,7 +70,7 @@ namespace UnityEngine
             return Mathf.Abs(c.x - c2.x) < e.x + e2.x && Mathf.Abs(c.y - c2.y) < e.y + e2.y && Mathf.Abs(c.z - c2.z) < e.z + e2.z;
         }
 
-        internal bool Overlaps(Collider o) => o.Overlaps(WorldCenter, IsSphere ? Vector3.zero : Extents, IsSphere, IsSphere ? Radius : 0);
+        internal bool Overlaps(Collider o, Vector3 move = default) => o.Overlaps(WorldCenter + move, IsSphere ? Vector3.zero : Extents, IsSphere, IsSphere ? Radius : 0);
         internal bool IsLive => enabled && !destroyed && gameObject.activeInHierarchy && !gameObject.isPrefab;
     }
 
@@ -95,7 +95,18 @@ namespace UnityEngine
         public float maxAngularVelocity = 7;
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public void MovePosition(Vector3 p) => transform.position = p;
+
+        /// <summary>A body that is not kinematic stops at walls: it slides along x or z where one is free, else stays.</summary>
+        public void MovePosition(Vector3 p)
+        {
+            var move = p - transform.position;
+            if (!isKinematic && Physics.Blocked(this, move))
+            {
+                Vector3 alongX = new Vector3(move.x, move.y, 0), alongZ = new Vector3(0, move.y, move.z);
+                move = !Physics.Blocked(this, alongX) ? alongX : !Physics.Blocked(this, alongZ) ? alongZ : Vector3.zero;
+            }
+            transform.position += move;
+        }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -154,6 +165,19 @@ namespace UnityEngine
             }
             foreach (var (a, b) in exited)
                 if (a.isTrigger || b.isTrigger) { Message(a, "OnTriggerExit", b); Message(b, "OnTriggerExit", a); }
+        }
+
+        /// <summary>
+        /// True when the move carries one of the body's solid colliders into a solid collider with no
+        /// Rigidbody; one that it already overlaps blocks only a move that brings the centres closer.
+        /// </summary>
+        internal static bool Blocked(Rigidbody body, Vector3 move)
+        {
+            var own = body.GetComponentsInChildren<Collider>().Where(c => c.IsLive && !c.isTrigger && c.attachedRigidbody == body).ToList();
+            var walls = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>())
+                .Where(w => w.IsLive && !w.isTrigger && w.attachedRigidbody == null);
+            return walls.Any(w => own.Any(c => c.Overlaps(w, move) &&
+                (!c.Overlaps(w) || (w.WorldCenter - c.WorldCenter - move).magnitude < (w.WorldCenter - c.WorldCenter).magnitude)));
         }
 
         static (Collider, Collider) Order(Collider a, Collider b) => a.id < b.id ? (a, b) : (b, a);
