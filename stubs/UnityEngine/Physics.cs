@@ -96,17 +96,7 @@ namespace UnityEngine
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
-        /// <summary>A body that is not kinematic stops at walls: it slides along x or z where one is free, else stays.</summary>
-        public void MovePosition(Vector3 p)
-        {
-            var move = p - transform.position;
-            if (!isKinematic && Physics.Blocked(this, move))
-            {
-                Vector3 alongX = new Vector3(move.x, move.y, 0), alongZ = new Vector3(0, move.y, move.z);
-                move = !Physics.Blocked(this, alongX) ? alongX : !Physics.Blocked(this, alongZ) ? alongZ : Vector3.zero;
-            }
-            transform.position += move;
-        }
+        public void MovePosition(Vector3 p) => transform.position = isKinematic ? p : transform.position + Physics.Slide(this, p - transform.position);
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -168,16 +158,20 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// True when the move carries one of the body's solid colliders into a solid collider with no
-        /// Rigidbody; one that it already overlaps blocks only a move that brings the centres closer.
+        /// The part of the move a body that is not kinematic makes: the whole move, else its x part, else
+        /// its z part, else none. A move is blocked when it carries one of the body's solid colliders into
+        /// a solid collider with no Rigidbody; one that it already overlaps blocks only a move that brings
+        /// the centres closer.
         /// </summary>
-        internal static bool Blocked(Rigidbody body, Vector3 move)
+        internal static Vector3 Slide(Rigidbody body, Vector3 move)
         {
             var own = body.GetComponentsInChildren<Collider>().Where(c => c.IsLive && !c.isTrigger && c.attachedRigidbody == body).ToList();
             var walls = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>())
-                .Where(w => w.IsLive && !w.isTrigger && w.attachedRigidbody == null);
-            return walls.Any(w => own.Any(c => c.Overlaps(w, move) &&
-                (!c.Overlaps(w) || (w.WorldCenter - c.WorldCenter - move).magnitude < (w.WorldCenter - c.WorldCenter).magnitude)));
+                .Where(w => w.IsLive && !w.isTrigger && w.attachedRigidbody == null).ToList();
+            bool Blocked(Vector3 m) => walls.Any(w => own.Any(c => c.Overlaps(w, m) &&
+                (!c.Overlaps(w) || (w.WorldCenter - c.WorldCenter - m).magnitude < (w.WorldCenter - c.WorldCenter).magnitude)));
+            Vector3 alongX = new Vector3(move.x, move.y, 0), alongZ = new Vector3(0, move.y, move.z);
+            return !Blocked(move) ? move : !Blocked(alongX) ? alongX : !Blocked(alongZ) ? alongZ : Vector3.zero;
         }
 
         static (Collider, Collider) Order(Collider a, Collider b) => a.id < b.id ? (a, b) : (b, a);
