@@ -143,7 +143,10 @@ public class CollectorRender : MonoBehaviour
                         .Append(hatItemTransform.DOScale(0, 0.2f))
                         .AppendCallback(() =>
                         {
-                            hatItem.gameObject.SetActive(false);
+                            if (!isShowing)
+                            {
+                                hatItem.gameObject.SetActive(false);
+                            }
                         });
                     }
                 });

@@ -38,6 +38,7 @@ public class FootStep : MonoBehaviour {
             .OnComplete(() =>
             {
                 Destroy(footPrint);
+                Destroy(material);
             });
 
         SoundManager.PlaySound(ResourceCenter.i.step, GlobalConfig.i.footStepVolume, transform: transform, playSynced: true, forceReplay: true);

@@ -37,10 +37,8 @@ public class ItemEater : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (!manager.isActive) return;
-
         Item item = other.GetComponent<Item>();
-        if(item != null && item.isActive)
+        if(item != null)
         {
             touchingItems.Remove(item);
         }

@@ -129,11 +129,20 @@ public class LevelGenerator : MonoBehaviour
                 }
             }
 
+            // Like walls, a door only unregisters the cell it owns.
             if (child.tag == "Door") {
                 Vector3 pos = child.transform.position;
-                allWallsDoors.Remove(posKey(pos.x, pos.z));
+                var doorKey = posKey(pos.x, pos.z);
+                if (allWallsDoors.ContainsKey(doorKey) && allWallsDoors[doorKey] == child) {
+                    allWallsDoors.Remove(doorKey);
+                }
             }
-            Destroy(child);
+            // Destroy is refused in edit mode, where the editor rebuilds maps.
+            if (Application.isPlaying) {
+                Destroy(child);
+            } else {
+                DestroyImmediate(child);
+            }
         }
     }
 
@@ -224,6 +233,9 @@ public class LevelGenerator : MonoBehaviour
                 battleAreaTrigger.transform.localScale = new Vector3(width - 1, height - 1, battleAreaTrigger.transform.localScale.z);
                 mapData.battleAreaTrigger = battleAreaTrigger.GetComponent<BattleAreaTrigger>();
             }
+            else {
+                mapData.battleAreaTrigger = transform.Find("BattleAreaTrigger").GetComponent<BattleAreaTrigger>();
+            }
 
             if (transform.Find("FakeGround") == null) {
                 GameObject fakeGround = Instantiate(ResourceCenter.i.FakeGroundPrefab, transform, false);
@@ -282,7 +294,11 @@ public class LevelGenerator : MonoBehaviour
                         continue;
                     } else if (pair.tile == Tile.Door || pair.tile == Tile.BackDoor) {
                         if (existWall.tag == "Wall") {
-                            Destroy(existWall);
+                            if (Application.isPlaying) {
+                                Destroy(existWall);
+                            } else {
+                                DestroyImmediate(existWall);
+                            }
                             allWallsDoors.Remove(localKey);
                         }
                     }
@@ -356,7 +372,9 @@ public class LevelGenerator : MonoBehaviour
                             wall.keepUsingOuterWall = keepUsingOuterWall;
                             wall.side = side;
                             wall.Theme = theme;
-                            allWallsDoors.Add(localKey, temp);
+                            // Assigned, as a key left by a destroyed wall (e.g. after a scene
+                            // reload) reads as empty above.
+                            allWallsDoors[localKey] = temp;
                         }
                         break;
                     case Tile.Door:
@@ -396,7 +414,7 @@ public class LevelGenerator : MonoBehaviour
                             // re-registers the cell; a cell still holding another door stays with
                             // that one.
                             if (existWall == null || existWall.tag == "Wall") {
-                                allWallsDoors.Add(localKey, door.gameObject);
+                                allWallsDoors[localKey] = door.gameObject;
                             }
                             if (isEmpty) {
                                 doorControl.gameObject.SetActive(false);

@@ -50,7 +50,9 @@ public class LevelManager : MonoBehaviour
     {
         mapData = levelGenerator.GenerateLevel(isSucceeded);
         blackOverlay = mapData.blackOverlay;
-        // Kept unkilled and paused so the fade tweens can be replayed.
+        // Kept unkilled and paused so the fade tweens can be replayed; the last build's are killed.
+        lightOnTween?.Kill();
+        lightOffTween?.Kill();
         lightOnTween = blackOverlay.DOFade(0, 0.5f).SetAutoKill(false).Pause();
         lightOffTween = blackOverlay.DOFade(1f, 0.5f).SetAutoKill(false).Pause();
 

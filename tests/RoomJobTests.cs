@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,6 +16,11 @@ public class RoomJobTests : GameTest
         var inside = Walked(MappedAxis.Vertical, 0.6f);
         Assert.InRange(outside, 3f, 3.3f);
         Assert.Equal(1.8f, outside / inside, 0.01f);
+
+        // A print's own material goes with the print once it has faded.
+        var print = GameObject.Find("FootPrints").transform.GetChild(0).GetComponent<Renderer>().material;
+        Host.Run(2.1f);
+        Assert.True(print == null);
     }
 
     [Fact]
@@ -63,6 +69,27 @@ public class RoomJobTests : GameTest
         AssertOneWallOrDoorPerBorderCell();
         Level("t1").SetupLevel(true, false);
         Host.Run(0.1f);
+        AssertOneWallOrDoorPerBorderCell();
+
+        // A room sharing t2's door cells clears without taking t2's doors off the shared table.
+        var copy = new GameObject("t2 copy");
+        copy.transform.position = Level("t2").transform.position;
+        var generator = copy.AddComponent<LevelGenerator>();
+        generator.forLevel = false;
+        generator.mapSprite = Maps.Load("t2");
+        generator.colorMappings = Maps.Mappings();
+        Host.Run(0.1f);
+        generator.ClearLevel();
+        Object.Destroy(copy);
+        Host.Run(0.1f);
+        Level("t1").SetupLevel(true, false);
+        Host.Run(0.1f);
+        AssertOneWallOrDoorPerBorderCell();
+
+        // Loading Main again keeps the table's keys of destroyed walls, and the rooms still build.
+        SceneManager.LoadSceneAsync("Main");
+        Host.Run(0.5f);
+        Assert.Equal(Count("t2", '#'), Level("t2").transform.Find("Walls").childCount);
         AssertOneWallOrDoorPerBorderCell();
     }
 
@@ -158,6 +185,15 @@ public class RoomJobTests : GameTest
         Place(t1, EnItemType.Pesticide, away);
         Host.Run(0.1f);
         Assert.True(pest.control.slowDownRestTime > 0);
+
+        // Pesticide that leaves while the room is off no longer slows the pest when it is back on.
+        var pesticide = t1.allItems.Last();
+        t1.Disable();
+        pesticide.transform.position += Vector3.forward * 3;
+        Host.Run(0.1f);
+        t1.Enable();
+        Host.Run(0.2f);
+        Assert.InRange(pest.control.slowDownRestTime, 0f, 1.4f);
         Place(t1, EnItemType.Mixture, away);
         Host.Run(0.7f);
         Assert.True(pest.health.Died);

@@ -29,6 +29,7 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static void Destroy(Object obj, float t = 0) => Engine.ScheduleDestroy(obj, t);
+        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
 
