@@ -201,7 +201,7 @@ public class PlayerControl : Movement
 
         animator.SetBool("isWalking", (isForceWalking || isJustSpeedUp) && !isDied && !isJumping && !manager.portalable.isTransmiting);
         // Walk animation runs 1.8x faster during a boost.
-        if (speed >= originalSpeed * speedUpRate)
+        if (speed >= runningSpeed)
         {
             animator.SetFloat("speedFactor", speedUpRate);
         }
@@ -221,7 +221,7 @@ public class PlayerControl : Movement
     public void SpeedUp(float speedUpTime)
     {
         speedUpRestTime = speedUpTime;
-        speed = originalSpeed * speedUpRate;
+        speed = runningSpeed;
     }
 
     public void PlayHitAnimation()
@@ -250,7 +250,7 @@ public class PlayerControl : Movement
 
     public void PlayDeathAnimation()
     {
-        DG.Tweening.ShortcutExtensions.DOShakePosition(Camera.main, 0.3f, 0.3f, 10, 90);
+        Camera.main.DOShakePosition(0.3f, 0.3f, 10, 90);
         sandControl.EmitHittingSand();
 
         Exposion.Create(transform.position, ExposionType.PlayerHit);
@@ -258,7 +258,7 @@ public class PlayerControl : Movement
         // left right shake
         DOTween.Sequence()
             .Append(transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.3f))
-            .Append(transform.DOScale(new Vector3(1, 1, 1), 0.3f)
+            .Append(transform.DOScale(Vector3.one, 0.3f)
             .OnComplete(() =>
             {
                 Camera.main.DOShakePosition(0.4f, 0.4f, 15, 90);

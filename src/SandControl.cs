@@ -7,8 +7,8 @@ public class SandControl : MonoBehaviour {
     /// Steps emit 2 to 4 particles and a hit a fixed 100; each emit call swaps in its burst list
     /// before Play.
     /// </summary>
-    ParticleSystem.Burst[] walkingBursts = new ParticleSystem.Burst[] { new ParticleSystem.Burst(0f, (short)2, (short)4) };
-    ParticleSystem.Burst[] hittingBursts = new ParticleSystem.Burst[] { new ParticleSystem.Burst(0f, (short)100, (short)100) };
+    ParticleSystem.Burst[] walkingBursts = new ParticleSystem.Burst[] { new ParticleSystem.Burst(0f, 2, 4) };
+    ParticleSystem.Burst[] hittingBursts = new ParticleSystem.Burst[] { new ParticleSystem.Burst(0f, 100, 100) };
 
     // Use this for initialization
     void Awake()
