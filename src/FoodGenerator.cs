@@ -57,11 +57,11 @@ public class FoodGenerator : MonoBehaviour
         if (genRestTime <= 0f) {
             genRestTime = productionInternal;
             GenerateNewFood();
-            progress.transform.localPosition = new Vector3(0f, 0f, 0f);
+            progress.localPosition = Vector3.zero;
         }
         else {
             // Bar rises with progress, e.g. interval 5 with 2 s left gives 0.4 × 0.6 = 0.24.
-            progress.transform.localPosition = new Vector3(0f, progressMaxY * (1f - genRestTime / productionInternal), 0f);
+            progress.localPosition = new Vector3(0f, progressMaxY * (1f - genRestTime / productionInternal), 0f);
         }
     }
 
@@ -111,7 +111,7 @@ public class FoodGenerator : MonoBehaviour
                .Append(food.DORotate(new Vector3(Random.Range(-5, 0), Random.Range(-5, 0), Random.Range(-30, 0)), 0.08f))
                .Append(food.DORotate(new Vector3(Random.Range(0, 5), Random.Range(0, 5), Random.Range(0, 30)), 0.08f))
                .Append(food.DORotate(new Vector3(Random.Range(-5, 0), Random.Range(-5, 0), Random.Range(-30, 0)), 0.08f))
-               .Append(food.DORotate(new Vector3(0f, 0f, 0f), 0.08f));
+               .Append(food.DORotate(Vector3.zero, 0.08f));
         Exposion.Create(transform.position, ExposionType.PlayerHit, color: ResourceCenter.i.FoodColor);
         var item = foodObj.GetComponent<Item>();
         item.SetupAsFood();

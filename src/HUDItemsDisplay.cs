@@ -207,7 +207,6 @@ public class HUDItemsDisplay : MonoBehaviour
         item.gameObject.AddComponent<ItemHUD>();
         item.DisableShadow();
         item.trickAnimation.stopAnimation = true;
-        var t = item.transform;
         item.transform.parent = transform;
         item.transform.localPosition = bottom + new Vector3(GetX(beforeCount), 0, 0);
         // From() plays the tween from y - 1 up to the position just set.
@@ -288,17 +287,17 @@ public class HUDItemsDisplay : MonoBehaviour
         {
             var t = item.transform;
             t.Rotate(Vector3.up, deltaTime * 200, Space.Self);
-            var scale = t.transform.localScale;
+            var scale = t.localScale;
 
-            var localPosition = t.transform.localPosition;
-            localPosition.y = Mathf.Min(t.transform.localPosition.y + deltaTime * 1f, headY);
-            t.transform.localPosition = localPosition;
+            var localPosition = t.localPosition;
+            localPosition.y = Mathf.Min(t.localPosition.y + deltaTime * 1f, headY);
+            t.localPosition = localPosition;
 
             var itemHUD = t.GetComponent<ItemHUD>();
             if (!itemHUD.isAnimatingScale)
             {
                 scale = Vector3.one * (Mathf.Min(scale.x + deltaTime * 1f, headScale));
-                t.transform.localScale = scale;
+                t.localScale = scale;
             }
 
             // The background follows whichever item is currently the head.

@@ -179,7 +179,7 @@ public class PestHealth : MonoBehaviour
                     })                               
                 )
                 .Append(
-                    this.pestBody.DOScale(new Vector3(1f, 1f, 1f), this.healthEvolveTime - 0.2f).OnComplete(() =>
+                    this.pestBody.DOScale(Vector3.one, this.healthEvolveTime - 0.2f).OnComplete(() =>
                     {
                         this.isEvolving = false;
                     })
