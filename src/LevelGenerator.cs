@@ -251,10 +251,10 @@ public class LevelGenerator : MonoBehaviour
 
             // The preview anchor goes inside the first door that is not a back door; no anchor if
             // every door is a back door.
-            var testDoor = mapData.doors.Find((door) => !door.isBackDoor);
-            if (testDoor) {
+            var frontDoor = mapData.doors.Find((door) => !door.isBackDoor);
+            if (frontDoor) {
                 var tempAnchor = (Instantiate(ResourceCenter.i.DumbAnchorPrefab, transform, false)).transform;
-                tempAnchor.position = testDoor.doorInside + Vector3.up * 0.02f;
+                tempAnchor.position = frontDoor.doorInside + Vector3.up * 0.02f;
                 mapData.doorAnchor = tempAnchor.GetComponent<DumbAnchor>();
             }
         }
